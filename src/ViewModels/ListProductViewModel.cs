@@ -1,0 +1,122 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+
+using Xamarin.Forms;
+using PelbeLia.Models;
+
+namespace PelbeLia.ViewModels
+{
+    /// <summary>
+    /// Lists product groups. Selecting one opens a new ListItem page; the chosen group Id is not
+    /// passed on.
+    /// </summary>
+    class ListProductViewModel : Utils.ObservableObject
+    {
+        private readonly BMSManager _repository;
+        private readonly INavigation _navigation;
+        public ListProductViewModel(BMSManager repository, INavigation navigation)
+        {
+            LoadCharactersCommand = new Command(LoadCharactersAsync);
+            _repository = repository;
+            _navigation = navigation;
+            LoadCharactersAsync();
+
+        }
+        private ObservableCollection<Item> _item;
+        private Item _selectedCharacter;
+        public string Title => "Contacts";
+        public Item SelectedCharacter
+        {
+            get { return _selectedCharacter; }
+            set
+            {
+                _selectedCharacter = value;
+                GoToCharacterPage();
+                OnPropertyChanged(nameof(SelectedCharacter));
+            }
+        }
+
+        public ICommand LoadCharactersCommand { get; set; }
+
+        public ObservableCollection<Item> ListItem => _item ?? (_item = new ObservableCollection<Item>());
+
+        /// <summary>
+        /// Loading stops after two pages that return fewer than 50 groups; each call fetches the
+        /// whole group list again and appends it, so rows can repeat.
+        /// </summary>
+        int Canload;
+        private async void LoadCharactersAsync()
+        {
+            // Example: Canload 0, a short result makes it 1 and the load still runs; a second
+            // short result makes it 2, and later calls do nothing.
+            if (Canload <= 1)
+            {
+                var t = await _repository.DanhsachNhomhang();
+                if (t.Count() < 50)
+                {
+                    Canload++;
+                }
+                foreach (var item in t)
+                {
+                    ListItem.Add(item);
+                }
+            }
+            
+        }
+        public ICommand RefreshCommand
+        {
+            get
+            {
+                return new Command(async () =>
+                {
+                    IsRefreshing = true;
+                    // A refresh resets the page counter and replaces the list instead of appending
+                    // to it.
+                    Canload = 0;
+                    var t = await _repository.DanhsachNhomhang();
+                    if (t.Count() < 50)
+                    {
+                        Canload++;
+                    }
+                    ListItem.Clear();
+                    foreach (var item in t)
+                    {
+                        ListItem.Add(item);
+                    }
+                    IsRefreshing = false;
+                });
+            }
+
+        }
+        private bool _isRefreshing;
+        public bool IsRefreshing
+        {
+            get
+            {
+                return _isRefreshing;
+            }
+            set
+            {
+                _isRefreshing = value;
+                OnPropertyChanged(nameof(IsRefreshing));
+            }
+        }
+        private void GoToCharacterPage()
+        {
+            if (SelectedCharacter == null)
+            {
+                return;
+            }
+
+            var id = SelectedCharacter.Id;
+            // The local id is not used; the page is opened without it.
+            var page = new ListItem();
+
+
+            _navigation.PushAsync(page);
+
+        }
+    }
+}
