@@ -74,7 +74,7 @@ namespace PelbeLia
             soapService.UpdateASMX();
         }
 
-        public Task<IEnumerable<CongNo>> Chitietcongno(string ObjID, DateTime fromDate, DateTime toDate)
+        public Task<IEnumerable<Models.CongNo>> Chitietcongno(string ObjID, DateTime fromDate, DateTime toDate)
         {
             return soapService.Chitietcongno(ObjID, fromDate, toDate);
         }

@@ -34,6 +34,6 @@ namespace PelbeLia
 
         Task<IEnumerable<Item>> PODetail(string NumberID);
 
-        Task<IEnumerable<CongNo>> Chitietcongno(string ObjID, DateTime fromDate, DateTime toDate);
+        Task<IEnumerable<Models.CongNo>> Chitietcongno(string ObjID, DateTime fromDate, DateTime toDate);
     }
 }

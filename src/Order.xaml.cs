@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PelbeLia.Models;
 using PelbeLia.ViewModels;
-using PelbeLia.Views;
-using PelbeLia.Control;
 
 namespace PelbeLia
 {

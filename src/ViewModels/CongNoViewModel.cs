@@ -18,7 +18,7 @@ namespace PelbeLia.ViewModels
         private readonly BMSManager _repository;
         private readonly INavigation _navigation;
 
-        private ObservableCollection<CongNo> _item;
+        private ObservableCollection<Models.CongNo> _item;
 
         public CongNoViewModel(BMSManager repository, INavigation navigation)
         {
@@ -33,9 +33,9 @@ namespace PelbeLia.ViewModels
         public ICommand ViewCongNoByDateCommand { get; set; }
 
 
-        public ObservableCollection<CongNo> ListItemCN
+        public ObservableCollection<Models.CongNo> ListItemCN
         {
-            get { return _item ?? (_item = new ObservableCollection<CongNo>()); }
+            get { return _item ?? (_item = new ObservableCollection<Models.CongNo>()); }
         }
 
         /// <summary>
