@@ -75,19 +75,26 @@ namespace PelbeLia.FormsPlatform
             return main is NavigationPage navigation ? navigation.CurrentPage : main;
         }
 
-        /// <summary>Draws the screen; background loads may change the lists while it draws.</summary>
+        /// <summary>
+        /// Draws the screen. Background loads may change the lists while it draws, so it draws
+        /// again until two drawings agree.
+        /// </summary>
         public string Render()
         {
+            string previous = null;
             for (var attempt = 1; ; attempt++)
             {
                 try
                 {
-                    return RenderOnce();
+                    var screen = RenderOnce();
+                    if (screen == previous || attempt >= 10)
+                        return screen;
+                    previous = screen;
                 }
                 catch (Exception) when (attempt < 10)
                 {
-                    Thread.Sleep(50);
                 }
+                Thread.Sleep(20);
             }
         }
 
@@ -117,23 +124,32 @@ namespace PelbeLia.FormsPlatform
                     lines.Add($"[{Number(new AlertChoice(alert, true))}] {alert.Accept}");
                 lines.Add($"[{Number(new AlertChoice(alert, false))}] {alert.Cancel}");
             }
+            else if (_openPicker != null && PageOf(_openPicker) == TopPage())
+            {
+                // An open picker covers the page, as its dialog does on a phone.
+                lines.Add("== " + _openPicker.Title);
+                for (var i = 0; i < _openPicker.Items.Count; i++)
+                    lines.Add($"[{Number(new PickerChoice(_openPicker, i))}] {_openPicker.Items[i]}");
+            }
             else
             {
+                _openPicker = null;
                 var top = TopPage();
                 lines.Add("== " + top.Title);
                 foreach (var item in top.ToolbarItems)
                     lines.Add($"[{Number(item)}] (menu) {item.Text ?? (item.IconImageSource as FileImageSource)?.File}");
-                if (_openPicker != null)
-                {
-                    lines.Add($"[{Number(_openPicker)}] {_openPicker.Title}, chọn:");
-                    for (var i = 0; i < _openPicker.Items.Count; i++)
-                        lines.Add($"    {i + 1}. {_openPicker.Items[i]}");
-                }
                 if (top is ContentPage content && content.Content != null)
                     Walk(content.Content, lines, Number, false);
             }
             _actions = actions;
             return string.Join(Environment.NewLine, lines) + Environment.NewLine;
+        }
+
+        static Page PageOf(Element element)
+        {
+            while (element != null && !(element is Page))
+                element = element.Parent;
+            return (Page)element;
         }
 
         void Walk(Element element, List<string> lines, Func<object, int> number, bool inRow)
@@ -219,7 +235,7 @@ namespace PelbeLia.FormsPlatform
 
         /// <summary>
         /// A number taps; a number and text types, sets a date (dd-MM-yyyy) or picks an item;
-        /// "refresh N" pulls list N down; "back" closes the top page; "quit" saves and ends.
+        /// "refresh N" pulls list N down; "back" closes an open picker, else the top page; "quit" saves and ends.
         /// </summary>
         public bool Execute(string line)
         {
@@ -253,7 +269,9 @@ namespace PelbeLia.FormsPlatform
         void Back()
         {
             var navigation = _app.MainPage.Navigation;
-            if (navigation.ModalStack.Count > 0)
+            if (_openPicker != null)
+                _openPicker = null;
+            else if (navigation.ModalStack.Count > 0)
                 navigation.PopModalAsync();
             else if (navigation.NavigationStack.Count > 1)
                 navigation.PopAsync();
@@ -285,6 +303,10 @@ namespace PelbeLia.FormsPlatform
                     break;
                 case Picker picker:
                     _openPicker = picker;
+                    break;
+                case PickerChoice choice:
+                    choice.Picker.SelectedIndex = choice.Index;
+                    _openPicker = null;
                     break;
             }
         }
@@ -322,6 +344,18 @@ namespace PelbeLia.FormsPlatform
 
             public AlertArguments Alert { get; }
             public bool Accept { get; }
+        }
+
+        class PickerChoice
+        {
+            public PickerChoice(Picker picker, int index)
+            {
+                Picker = picker;
+                Index = index;
+            }
+
+            public Picker Picker { get; }
+            public int Index { get; }
         }
 
         class Row
