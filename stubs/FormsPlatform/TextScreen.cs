@@ -2,7 +2,6 @@
 // and takes typed taps. Alerts wait here for the user's answer; toasts are shown as they come.
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
