@@ -107,19 +107,21 @@ namespace PelbeLia.Tests
             JobTests.OrderProduct(s, "Trà xanh chai 500ml", "1", "Chai");
             s.Tap("checkout.png");
             s.WaitPage<CheckOut>();
-            s.WaitFor("29.000 ₫");
+            // The amount under "Tổng tiền", so that 9.000 is not found inside 39.000.
+            void Total(string amount) => s.WaitFor("Tổng tiền" + Environment.NewLine + amount);
+            Total("29.000 ₫");
 
             s.Tap("<edit.png>");
             s.WaitPage<Order>();
             s.Type("0:", "3");
             s.Tap("Xác nhận");
-            s.WaitFor("39.000 ₫");
+            Total("39.000 ₫");
             s.Tap("<delete.png>");
             s.Answer("Bạn muốn xóa mặt hàng 'Nước ngọt Cola lon 330ml'", "Không");
-            s.WaitFor("39.000 ₫");
+            Total("39.000 ₫");
             s.Tap("<delete.png>");
             s.Answer("Bạn muốn xóa mặt hàng 'Nước ngọt Cola lon 330ml'", "Có");
-            s.WaitFor("9.000 ₫");
+            Total("9.000 ₫");
 
             s.Tap("location.png");
             s.Answer("Vui lòng bật định vị vị trí GPS", "Đóng");
