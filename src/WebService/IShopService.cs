@@ -22,7 +22,6 @@ namespace PelbeLia.WebService
         [OperationContract(Action = "http://tempuri.org/DanhsachHanghoa")]
         Task<Item[]> DanhsachHanghoa(string ObjectId, string MaNhom, int Index, string Search, bool FilterPrice, double PriceMin, double PriceMax);
 
-        // img is base64Binary as any byte[]; an XmlElement attribute on it makes SoapCore read it empty.
         [OperationContract(Action = "http://tempuri.org/savePurchaseOrder")]
         Task<bool> savePurchaseOrder(string Object_ID, string Note, Item[] lstItem, string Address, string Pos, byte[] img);
 

@@ -197,7 +197,9 @@ namespace PelbeLia.FormsPlatform
                         lines.Add("(đang tải...)");
                     return;
                 case Image image:
-                    if (!inRow && image.Source is StreamImageSource)
+                    if (image.Source is FileImageSource file)
+                        lines.Add(file.File);
+                    else if (!inRow && image.Source is StreamImageSource)
                         lines.Add("[ảnh]");
                     return;
                 case ListView list:
@@ -234,7 +236,8 @@ namespace PelbeLia.FormsPlatform
 
         /// <summary>
         /// A number taps; a number and text types, sets a date (dd-MM-yyyy) or picks an item;
-        /// "refresh N" pulls list N down; "back" closes an open picker, else the top page; "quit" saves and ends.
+        /// "refresh N" pulls list N down; "clear N" empties an entry, editor or search bar; "back" closes an
+        /// open picker, else the top page; "quit" saves and ends.
         /// </summary>
         public bool Execute(string line)
         {
@@ -251,13 +254,19 @@ namespace PelbeLia.FormsPlatform
             }
             var words = line.Split(' ', 2);
             var refresh = words[0] == "refresh" && words.Length == 2;
-            if (refresh)
+            var clear = words[0] == "clear" && words.Length == 2;
+            if (refresh || clear)
                 words = words[1].Trim().Split(' ', 2);
             if (!int.TryParse(words[0], out var n) || n < 1 || n > _actions.Count)
                 return true;
             var target = _actions[n - 1];
             if (refresh)
                 (target as ListView)?.BeginRefresh();
+            else if (clear)
+            {
+                if (target is InputView input)
+                    input.Text = "";
+            }
             else if (words.Length == 1)
                 Tap(target);
             else

@@ -57,6 +57,7 @@ namespace PelbeLia.SoapServer
             return Task.FromResult(rows.Skip(Index).Take(PageSize).ToArray());
         }
 
+        // img comes as base64Binary; SoapCore would read it empty if the contract gave it an XmlElement attribute.
         public Task<bool> savePurchaseOrder(string Object_ID, string Note, Item[] lstItem, string Address, string Pos, byte[] img)
         {
             lock (_data)
