@@ -38,7 +38,9 @@ namespace PelbeLia.ViewModels
             // new instance adds its own handlers for the same messages.
             ListHasSelectProduct();
         }
-        private ObservableCollection<Item> _item;
+        // Made here, not on first read: the first load reads it on a worker thread while the page
+        // binds it, and two reads could each make their own list.
+        private ObservableCollection<Item> _item = new ObservableCollection<Item>();
         private ObservableCollection<Item> _itemselect;
         private ObservableCollection<Item> _group;
         private Item _selectedItem;

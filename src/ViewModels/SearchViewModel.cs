@@ -17,7 +17,9 @@ namespace PelbeLia.ViewModels
     {
         private readonly BMSManager _repository;
         private readonly INavigation _navigation;
-        private ObservableCollection<Item> _item;
+        // Made here, not on first read: the first load reads it on a worker thread while the page
+        // binds it, and two reads could each make their own list.
+        private ObservableCollection<Item> _item = new ObservableCollection<Item>();
         private Item _selectedItem;
         string _manhom = "";
         string _search = "";
