@@ -5,6 +5,6 @@ namespace PelbeLia
 		/// <summary>
 		/// Static field rather than const, so other code can reassign the SOAP endpoint at runtime.
 		/// </summary>
-		public static string SoapUrl = "http://api.provider.example/wsmobi-shop";
+		public static string SoapUrl = "https://api.provider.example/wsmobi-shop";
 	}
 }

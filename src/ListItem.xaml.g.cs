@@ -32,7 +32,7 @@ namespace PelbeLia {
             var viewModel = (ListItemViewModel)BindingContext;
             viewModel.IsHave = switchhave.IsToggled;
             viewModel.ListItem.Clear();
-            Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await viewModel.LoadListItemAsync();
             });

@@ -25,8 +25,10 @@ namespace PelbeLia
 
         public void UpdateASMX()
         {
-            // Product images and the order photo travel inside the messages.
-            var binding = new BasicHttpBinding
+            // Product images and the order photo travel inside the messages; an https address
+            // is reached over TLS.
+            var security = App.DataUrl.StartsWith("https:", StringComparison.OrdinalIgnoreCase) ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
+            var binding = new BasicHttpBinding(security)
             {
                 MaxReceivedMessageSize = int.MaxValue,
                 MaxBufferSize = int.MaxValue,

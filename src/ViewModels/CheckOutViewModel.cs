@@ -96,9 +96,12 @@ namespace PelbeLia.ViewModels
             if (ListItem.Count > 0)
             {
                 // Each row is given a fixed 130 units, so the list height grows linearly with the
-                // item count: 3 items give 390. When the list becomes empty the height is left at
-                // its last value, not reset to zero.
+                // item count: 3 items give 390. An empty list gets a height of zero.
                 HeightListView = ListItem.Count() * 130;
+            }
+            else
+            {
+                HeightListView = 0;
             }
         }
         public ObservableCollection<Item> ListItem
@@ -246,7 +249,16 @@ namespace PelbeLia.ViewModels
                     // Address, Pos and imgPurchase are sent as they are. Each may still be null if
                     // no location or photo was taken, and barcode is always empty from this
                     // screen.
-                    if (await _repository.savePurchaseOrder(usercode, barcode, ListItem, Address, Pos, imgPurchase))
+                    var saved = false;
+                    try
+                    {
+                        saved = await _repository.savePurchaseOrder(usercode, barcode, ListItem, Address, Pos, imgPurchase);
+                    }
+                    catch (Exception)
+                    {
+                        // A request that fails (no network) is told like a refused one, below.
+                    }
+                    if (saved)
                     {
                         IndicatorRunning = false;
                         IndicatorVisible = false;
@@ -372,7 +384,10 @@ namespace PelbeLia.ViewModels
                         // The photo is copied into memory before the media file is disposed,
                         // because the stream from GetStream is not usable after Dispose.
                         // imgPurchase and ImageCamera then share the same byte array.
-                        file.GetStream().CopyTo(stream);
+                        using (var photo = file.GetStream())
+                        {
+                            photo.CopyTo(stream);
+                        }
                         file.Dispose();
                         imgPurchase = stream.ToArray();
                         ImageCamera = imgPurchase;

@@ -25,7 +25,7 @@ namespace PelbeLia.ViewModels
             _repository = repository;
             _navigation = navigation;
             ViewCongNoByDateCommand = new Command(async () => await ViewCongNoByDate());
-            Task.Run(async () => await ViewCongNoByDateFirst());
+            Device.BeginInvokeOnMainThread(async () => await ViewCongNoByDateFirst());
 
         }
 
@@ -102,17 +102,27 @@ namespace PelbeLia.ViewModels
             IndicatorRunning = true;
             IndicatorVisible = true;
 
-            // This throws if the "UserCode" key is missing from the application properties, for
-            // example before a login has stored it.
-            var objectId = Application.Current.Properties["UserCode"].ToString();
-            var ds = await _repository.Chitietcongno(objectId, FromDate, ToDate);
-
-            // The list is cleared only after the reply arrives, so the old rows stay visible while
-            // the request runs.
-            ListItemCN.Clear();
-            foreach (var item in ds)
+            try
             {
-                ListItemCN.Add(item);
+                // This throws if the "UserCode" key is missing from the application properties, for
+                // example before a login has stored it.
+                var objectId = Application.Current.Properties["UserCode"].ToString();
+                var ds = await _repository.Chitietcongno(objectId, FromDate, ToDate);
+
+                // The list is cleared only after the reply arrives, so the old rows stay visible while
+                // the request runs.
+                ListItemCN.Clear();
+                foreach (var item in ds)
+                {
+                    ListItemCN.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+                IndicatorRunning = false;
+                IndicatorVisible = false;
+                XFToast.ShortMessage("Có lỗi xảy ra");
+                return;
             }
             IndicatorRunning = false;
             IndicatorVisible = false;
@@ -133,13 +143,20 @@ namespace PelbeLia.ViewModels
             IndicatorRunning = true;
             IndicatorVisible = true;
             
-            var objectId = Application.Current.Properties["UserCode"].ToString();
-            var ds = await _repository.Chitietcongno(objectId, FromDate, ToDate);
-            
-            ListItemCN.Clear();
-            foreach (var item in ds)
+            try
             {
-                ListItemCN.Add(item);
+                var objectId = Application.Current.Properties["UserCode"].ToString();
+                var ds = await _repository.Chitietcongno(objectId, FromDate, ToDate);
+                
+                ListItemCN.Clear();
+                foreach (var item in ds)
+                {
+                    ListItemCN.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+                XFToast.ShortMessage("Có lỗi xảy ra");
             }
             IndicatorRunning = false;
             IndicatorVisible = false;

@@ -32,15 +32,14 @@ namespace PelbeLia.ViewModels
             // SelectedGroupProduct stays null until it finishes, and the first load then uses the
             // empty group code.
             LoadGroupProductAsync();
-            // Runs off the UI thread, so ListItem and IsRefreshing change on a worker thread.
-            Task.Run(async () => await LoadListItemAsync());
+            // Runs on the main thread once the view model is built, so ListItem and IsRefreshing
+            // change on the UI thread.
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
             // Subscribes once per view model; the subscriptions are never removed here, so each
             // new instance adds its own handlers for the same messages.
             ListHasSelectProduct();
         }
-        // Made here, not on first read: the first load reads it on a worker thread while the page
-        // binds it, and two reads could each make their own list.
-        private ObservableCollection<Item> _item = new ObservableCollection<Item>();
+        private ObservableCollection<Item> _item;
         private ObservableCollection<Item> _itemselect;
         private ObservableCollection<Item> _group;
         private Item _selectedItem;
@@ -72,7 +71,7 @@ namespace PelbeLia.ViewModels
                 // Clearing first makes the count offset in LoadListItemAsync zero, so the list
                 // reloads from the start instead of appending.
                 ListItem.Clear();
-                Task.Run(async () => await LoadListItemAsync());
+                Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
             } ); }
             
         }
@@ -99,10 +98,17 @@ namespace PelbeLia.ViewModels
             item.Name = "Tất cả nhóm hàng";
             item.Id = "";
             GroupProduct.Add(item);
-            var getAll = await _repository.DanhsachNhomhang();
-            foreach (var items in getAll)
+            try
             {
-                GroupProduct.Add(items);
+                var getAll = await _repository.DanhsachNhomhang();
+                foreach (var items in getAll)
+                {
+                    GroupProduct.Add(items);
+                }
+            }
+            catch (Exception)
+            {
+                Utils.XFToast.ShortMessage("Có lỗi xảy ra");
             }
             // Writes the field directly, so no reload and no PropertyChanged are raised for this
             // default.
@@ -123,14 +129,14 @@ namespace PelbeLia.ViewModels
                     selectedListGroup = value;
                     OnPropertyChanged(nameof(SelectedGroupProduct));
                     ListItem.Clear();
-                    Task.Run(async () => await LoadListItemAsync());
+                    Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
                 }
             }
         }
         private void FilterListItemAsync()
         {
             ListItem.Clear();
-            Task.Run(async () => await LoadListItemAsync());
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
         }
 
         private string _PriceMin;
@@ -190,7 +196,7 @@ namespace PelbeLia.ViewModels
         private void DoSearchCommandAsync()
         {
             ListItem.Clear();
-            Task.Run(async () => await LoadListItemAsync());
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
         }
         private bool CanExecuteSearchCommand()
         {
@@ -244,60 +250,69 @@ namespace PelbeLia.ViewModels
         /// </summary>
         private bool FilterPrice = false;
         /// <summary>
+        /// Counts the loads started; only the last one started adds its page.
+        /// </summary>
+        private int _loads;
+        /// <summary>
         /// Loads one page of items after ListItem.Count(), then appends them. Callers clear
         /// ListItem first to start over, and leave it as is to load more.
         /// </summary>
         public async Task LoadListItemAsync()
         {
 
-            // Throws if "UserCode" was never stored in the application properties.
-            var user = App.Current.Properties["UserCode"] as string;
-            if (selectedListGroup != null)
-            {
-                _manhom = selectedListGroup.Id;
-            }
-            double priceMin;
-            if (PriceMin == "" || PriceMin == null)
-            {
-                priceMin = 0;
-            }
-            else
-            {
-                priceMin = Convert.ToDouble(PriceMin);
-            }
-            double priceMax;
-            if (PriceMax == "" || PriceMax == null)
-            {
-                priceMax = 0;
-            }
-            else
-            {
-                priceMax = Convert.ToDouble(PriceMax);
-            }
-            // Example: min empty and max "500" gives a range of 0 to 500. A max of 0 or empty
-            // turns the filter off, whatever the min is.
-            if(( priceMin >= 0)&&(priceMax>0))
-            {
-                FilterPrice = true;
-            }
-            else
-            {
-                FilterPrice = false;
-            }
-            string key;
-            if (SearchText != "" && SearchText != null)
-            {
-                key = SearchText.ToLower();
-            }
-            
-
+            var load = ++_loads;
             try
             {
+                // Throws if "UserCode" was never stored in the application properties.
+                var user = App.Current.Properties["UserCode"] as string;
+                if (selectedListGroup != null)
+                {
+                    _manhom = selectedListGroup.Id;
+                }
+                double priceMin;
+                if (PriceMin == "" || PriceMin == null)
+                {
+                    priceMin = 0;
+                }
+                else
+                {
+                    priceMin = Convert.ToDouble(PriceMin);
+                }
+                double priceMax;
+                if (PriceMax == "" || PriceMax == null)
+                {
+                    priceMax = 0;
+                }
+                else
+                {
+                    priceMax = Convert.ToDouble(PriceMax);
+                }
+                // Example: min empty and max "500" gives a range of 0 to 500. A max of 0 or empty
+                // turns the filter off, whatever the min is.
+                if(( priceMin >= 0)&&(priceMax>0))
+                {
+                    FilterPrice = true;
+                }
+                else
+                {
+                    FilterPrice = false;
+                }
+                string key;
+                if (SearchText != "" && SearchText != null)
+                {
+                    key = SearchText.ToLower();
+                }
 
                 IsRefreshing = true;
                 // SearchText is sent as typed; the lower-cased key above is not used in the
                 // request.
                 var t = await _repository.DanhsachHanghoa(user, _manhom,ListItem.Count() , SearchText,FilterPrice,priceMin,priceMax);
+                // A later load (the next page, a search, a refresh or another group) has started
+                // from the list as it was, so this page is dropped.
+                if (load != _loads)
+                {
+                    return;
+                }
                 foreach (var item in t)
                 {
                     if(item!=null)
@@ -333,6 +348,7 @@ namespace PelbeLia.ViewModels
             catch (Exception)
             {
                 IsRefreshing = false;
+                Utils.XFToast.ShortMessage("Có lỗi xảy ra");
             }
             finally
             {

@@ -61,9 +61,9 @@ namespace PelbeLia.ViewModels
             _repository = repository;
             _navigation = navigation;
             ViewPOByDateCommand = new Command(async () => await ViewPOByDate());
-            // First load on a worker thread. It does not show the no-orders alert, so an empty day
-            // opens quietly.
-            Task.Run(async () => await ViewPOByDateFirst());
+            // First load on the main thread, after the page is made. It does not show the no-orders
+            // alert, so an empty day opens quietly.
+            Device.BeginInvokeOnMainThread(async () => await ViewPOByDateFirst());
         }
 
         /// <summary>
@@ -73,16 +73,26 @@ namespace PelbeLia.ViewModels
         {
             IndicatorRunning = true;
             IndicatorVisible = true;
-            var user = App.Current.Properties["UserCode"].ToString();
-            // Passed as the order state for ListPO; this view model always sends -1.
-            int state = -1;
-            var list = await _repository.ListPO(user, FromDate, ToDate, state);
-            // The list is cleared only after the fetch returns, so old rows stay visible while it
-            // loads. If ListPO throws, the indicator stays on.
-            ListItem.Clear();
-            foreach (var item in list)
+            try
             {
-                ListItem.Add(item);
+                var user = App.Current.Properties["UserCode"].ToString();
+                // Passed as the order state for ListPO; this view model always sends -1.
+                int state = -1;
+                var list = await _repository.ListPO(user, FromDate, ToDate, state);
+                // The list is cleared only after the fetch returns, so old rows stay visible while it
+                // loads.
+                ListItem.Clear();
+                foreach (var item in list)
+                {
+                    ListItem.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+                IndicatorRunning = false;
+                IndicatorVisible = false;
+                Utils.XFToast.ShortMessage("Có lỗi xảy ra");
+                return;
             }
             IndicatorRunning = false;
             IndicatorVisible = false;
@@ -95,13 +105,20 @@ namespace PelbeLia.ViewModels
         {
             IndicatorRunning = true;
             IndicatorVisible = true;
-            var user = App.Current.Properties["UserCode"].ToString();
-            int state = -1;
-            var list = await _repository.ListPO(user, FromDate, ToDate, state);
-            ListItem.Clear();
-            foreach (var item in list)
+            try
             {
-                ListItem.Add(item);
+                var user = App.Current.Properties["UserCode"].ToString();
+                int state = -1;
+                var list = await _repository.ListPO(user, FromDate, ToDate, state);
+                ListItem.Clear();
+                foreach (var item in list)
+                {
+                    ListItem.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+                Utils.XFToast.ShortMessage("Có lỗi xảy ra");
             }
             IndicatorRunning = false;
             IndicatorVisible = false;

@@ -244,11 +244,11 @@ namespace PelbeLia.ViewModels
             {
                 ExUnit = "Hết hàng";
             }
-            // UnitProduct[0] throws when every unit was left out, meaning all prices are zero or
+            // No unit is selected when every unit was left out, meaning all prices are zero or
             // all names are empty.
             if(item.PriceSelect==0)
             {
-                SelectPickerUnit = UnitProduct[0];
+                SelectPickerUnit = UnitProduct.FirstOrDefault();
             }
             else
             {

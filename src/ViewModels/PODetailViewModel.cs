@@ -24,9 +24,9 @@ namespace PelbeLia.ViewModels
             _navigation = navigation;
             _repository = repository;
             _numberId = NumberId;
-            // Runs on a worker thread, so the collection and the indicators change off the UI
-            // thread.
-            Task.Run(async () => await ViewPODetail());
+            // Runs on the main thread, after the page is made, so the collection and the
+            // indicators change on the UI thread.
+            Device.BeginInvokeOnMainThread(async () => await ViewPODetail());
         }
         public ObservableCollection<Item> ListItem => _item ?? (_item = new ObservableCollection<Item>());
         public bool IndicatorVisible
@@ -43,17 +43,23 @@ namespace PelbeLia.ViewModels
         {
             IndicatorRunning = true;
             IndicatorVisible = true;
-            // If PODetail throws, the indicator stays on and no message is shown.
-            var list = await _repository.PODetail(_numberId);
-            ListItem.Clear();
-            foreach (var item in list)
+            try
             {
-                ListItem.Add(item);
+                var list = await _repository.PODetail(_numberId);
+                ListItem.Clear();
+                foreach (var item in list)
+                {
+                    ListItem.Add(item);
+                }
+                // An order with no lines shows a toast instead of a blank page.
+                if (ListItem.Count() == 0)
+                {
+                    XFToast.ShortMessage("Chưa có dữ liệu");
+                }
             }
-            // An order with no lines shows a toast instead of a blank page.
-            if (ListItem.Count() == 0)
+            catch (Exception)
             {
-                XFToast.ShortMessage("Chưa có dữ liệu");
+                XFToast.ShortMessage("Có lỗi xảy ra");
             }
             IndicatorRunning = false;
             IndicatorVisible = false;

@@ -17,17 +17,18 @@ namespace PelbeLia.ViewModels
     {
         private readonly BMSManager _repository;
         private readonly INavigation _navigation;
-        // Made here, not on first read: the first load reads it on a worker thread while the page
-        // binds it, and two reads could each make their own list.
-        private ObservableCollection<Item> _item = new ObservableCollection<Item>();
+        private ObservableCollection<Item> _item;
         private Item _selectedItem;
         string _manhom = "";
         string _search = "";
         /// <summary>
-        /// Once set to true it is never reset here, so clearing both prices afterwards still sends
-        /// a price-filtered request.
+        /// Set on every load: on when either price is above zero.
         /// </summary>
         bool FilterPrice;
+        /// <summary>
+        /// Counts the loads started; only the last one started adds its page.
+        /// </summary>
+        int _loads;
         bool _isRefreshing;
 
         double _PriceMin;
@@ -43,9 +44,9 @@ namespace PelbeLia.ViewModels
             SeachByPriceCommand = new Command(FilterListItemAsync);
             _repository = repository;
             _navigation = navigation;
-            // The first page starts loading as soon as the view model is built, off the UI thread,
-            // and is not awaited.
-            Task.Run(async () => await LoadListItemAsync());
+            // The first page starts loading on the main thread once the view model is built, and
+            // is not awaited.
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
         }
 
         #region Command Binding    
@@ -85,7 +86,7 @@ namespace PelbeLia.ViewModels
                     // The list is cleared first because its count is the paging offset. Clearing
                     // resets the next request to the start.
                     ListItem.Clear();
-                    Task.Run(async () => await LoadListItemAsync());
+                    Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
                 });
             }
         }
@@ -154,7 +155,7 @@ namespace PelbeLia.ViewModels
         private void DoSearchCommandAsync()
         {
             ListItem.Clear();
-            Task.Run(async () => await LoadListItemAsync());
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
 
         }
         private bool CanExecuteSearchCommand()
@@ -168,7 +169,7 @@ namespace PelbeLia.ViewModels
         private void FilterListItemAsync()
         {
             ListItem.Clear();
-            Task.Run(async () => await LoadListItemAsync());
+            Device.BeginInvokeOnMainThread(async () => await LoadListItemAsync());
         }
         /// <summary>
         /// Loads the next page. The offset passed is the number of items already held, for example
@@ -179,16 +180,34 @@ namespace PelbeLia.ViewModels
             // The object id is sent empty, so the catalogue request is not tied to the logged-in
             // customer.
             var ObjectId = "";
+            var load = ++_loads;
             IsRefreshing = true;
             if (PriceMin > 0 || PriceMax > 0)
             {
                 FilterPrice = true;
             }
-            // Items are appended in the order the back end returns them. If the call throws,
-            // IsRefreshing stays true.
-            foreach (var item in await _repository.DanhsachHanghoa(ObjectId, _manhom, ListItem.Count(), _searchText, FilterPrice, PriceMin, PriceMax))
+            else
             {
-                ListItem.Add(item);
+                FilterPrice = false;
+            }
+            try
+            {
+                var page = await _repository.DanhsachHanghoa(ObjectId, _manhom, ListItem.Count(), _searchText, FilterPrice, PriceMin, PriceMax);
+                // A later load (the next page, a search or a refresh) has started from the list as
+                // it was, so this page is dropped.
+                if (load != _loads)
+                {
+                    return;
+                }
+                // Items are appended in the order the back end returns them.
+                foreach (var item in page)
+                {
+                    ListItem.Add(item);
+                }
+            }
+            catch (Exception)
+            {
+                XFToast.ShortMessage("Có lỗi xảy ra");
             }
             IsRefreshing = false;
         }

@@ -30,10 +30,10 @@ namespace PelbeLia.FormsPlatform
 
         public string RuntimePlatform => Device.Android;
 
-        // One screen and one user: work asked for the main thread runs at once.
+        // One screen and one user: work asked for the main thread runs at once, on it.
         public void BeginInvokeOnMainThread(Action action)
         {
-            action();
+            MainThread.Run(action);
         }
 
         public Ticker CreateTicker()
@@ -106,6 +106,43 @@ namespace PelbeLia.FormsPlatform
         public void QuitApplication()
         {
             Environment.Exit(0);
+        }
+    }
+
+    /// <summary>
+    /// The phone's main thread: UI work runs one piece at a time, under one lock. What an await
+    /// on it leaves for later comes back on a pool thread, under the same lock.
+    /// </summary>
+    public class MainThread : SynchronizationContext
+    {
+        static readonly object Lock = new object();
+        static readonly MainThread Context = new MainThread();
+
+        public static void Run(Action action)
+        {
+            lock (Lock)
+            {
+                var previous = Current;
+                SetSynchronizationContext(Context);
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
+            }
+        }
+
+        public override void Post(SendOrPostCallback callback, object state)
+        {
+            ThreadPool.QueueUserWorkItem(_ => Run(() => callback(state)));
+        }
+
+        public override void Send(SendOrPostCallback callback, object state)
+        {
+            Run(() => callback(state));
         }
     }
 

@@ -75,8 +75,8 @@ namespace PelbeLia.FormsPlatform
         }
 
         /// <summary>
-        /// Draws the screen. Background loads may change the lists while it draws, so it draws
-        /// again until two drawings agree.
+        /// Draws the screen on the main thread. Loads that come back may change the lists between
+        /// two drawings, so it draws again until two drawings agree.
         /// </summary>
         public string Render()
         {
@@ -85,7 +85,8 @@ namespace PelbeLia.FormsPlatform
             {
                 try
                 {
-                    var screen = RenderOnce();
+                    string screen = null;
+                    MainThread.Run(() => screen = RenderOnce());
                     if (screen == previous || attempt >= 10)
                         return screen;
                     previous = screen;
@@ -249,7 +250,7 @@ namespace PelbeLia.FormsPlatform
             }
             if (line == "back")
             {
-                Back();
+                MainThread.Run(Back);
                 return true;
             }
             var words = line.Split(' ', 2);
@@ -260,17 +261,20 @@ namespace PelbeLia.FormsPlatform
             if (!int.TryParse(words[0], out var n) || n < 1 || n > _actions.Count)
                 return true;
             var target = _actions[n - 1];
-            if (refresh)
-                (target as ListView)?.BeginRefresh();
-            else if (clear)
+            MainThread.Run(() =>
             {
-                if (target is InputView input)
-                    input.Text = "";
-            }
-            else if (words.Length == 1)
-                Tap(target);
-            else
-                Type(target, words[1].Trim());
+                if (refresh)
+                    (target as ListView)?.BeginRefresh();
+                else if (clear)
+                {
+                    if (target is InputView input)
+                        input.Text = "";
+                }
+                else if (words.Length == 1)
+                    Tap(target);
+                else
+                    Type(target, words[1].Trim());
+            });
             return true;
         }
 

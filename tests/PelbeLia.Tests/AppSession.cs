@@ -80,7 +80,7 @@ namespace PelbeLia.Tests
             Tap(choice);
         }
 
-        int Number(string text)
+        public int Number(string text)
         {
             Match match = null;
             WaitFor(text);
@@ -101,6 +101,12 @@ namespace PelbeLia.Tests
         public int Rows()
         {
             return int.Parse(Regex.Match(Screen.Render(), @"\(danh sách, (\d+) dòng\)").Groups[1].Value);
+        }
+
+        /// <summary>Takes the back end down, as a lost network does.</summary>
+        public void StopServer()
+        {
+            _server.StopAsync().Wait();
         }
 
         public void Dispose()

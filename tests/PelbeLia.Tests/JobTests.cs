@@ -125,6 +125,24 @@ namespace PelbeLia.Tests
             s.Tap("Sữa");
             s.WaitFor("(danh sách, 6 dòng)");
             Assert.All(vm.ListItem, item => Assert.Equal("NH04", item.Group_ID));
+
+            // A second Lọc while the first load runs: one list, not two appended.
+            s.Tap("menu.png");
+            s.Tap("Tất cả nhóm hàng");
+            s.WaitFor("(danh sách, 27 dòng)");
+            var filter = s.Number("Lọc").ToString();
+            s.Screen.Execute(filter);
+            s.Screen.Execute(filter);
+            s.WaitFor("(danh sách, 27 dòng)");
+            Assert.Equal(27, vm.ListItem.Select(item => item.Id).Distinct().Count());
+
+            // With the back end down, opening the list says so and stops the spinner.
+            s.StopServer();
+            s.Screen.Execute("back");
+            s.Tap("DANH SÁCH SẢN PHẨM");
+            vm = (ListItemViewModel)s.WaitPage<ListItem>().BindingContext;
+            s.WaitToast("Có lỗi xảy ra");
+            AppSession.Until(() => !vm.IsRefreshing, () => "the spinner to stop");
         }
 
         [Fact]
@@ -142,6 +160,30 @@ namespace PelbeLia.Tests
 
             s.Tap("Bánh gạo gói 180g");
             Assert.Equal("Bánh gạo gói 180g", ((OrderViewModel)s.WaitPage<Order>().BindingContext).OrderItem.Name);
+            s.Screen.Execute("back");
+
+            // Prices set back to zero turn the price filter off again.
+            s.Screen.Execute("clear " + s.Number("Nhập tên sản phẩm"));
+            s.WaitFor("(danh sách, 27 dòng)");
+            s.Type("đến..", "10000");
+            s.Tap("Lọc");
+            s.WaitFor($"(danh sách, {s.Data.Products.Count(p => p.Price <= 10000)} dòng)");
+            s.Type("đến..", "0");
+            s.Tap("Lọc");
+            s.WaitFor("(danh sách, 27 dòng)");
+
+            // A second Lọc while the first load runs: one list, not two appended.
+            var filter = s.Number("Lọc").ToString();
+            s.Screen.Execute(filter);
+            s.Screen.Execute(filter);
+            s.WaitFor("(danh sách, 27 dòng)");
+            Assert.Equal(27, vm.ListItem.Select(item => item.Id).Distinct().Count());
+
+            // A failed load tells the user and stops the spinner.
+            s.StopServer();
+            s.Tap("Lọc");
+            s.WaitToast("Có lỗi xảy ra");
+            AppSession.Until(() => !vm.IsRefreshing, () => "the spinner to stop");
         }
 
         [Fact]
@@ -212,6 +254,13 @@ namespace PelbeLia.Tests
                 s.Screen.Execute("back");
                 s.WaitPage<Report>();
             }
+
+            // A failed load tells the user and stops the indicator.
+            s.StopServer();
+            s.Tap("DH000001");
+            var detail = (PODetailViewModel)s.WaitPage<PODetailPage>().BindingContext;
+            s.WaitToast("Có lỗi xảy ra");
+            AppSession.Until(() => !detail.IndicatorRunning, () => "the indicator to stop");
         }
 
         [Fact]
@@ -241,6 +290,16 @@ namespace PelbeLia.Tests
             Assert.Contains("Số dư đầu kỳ | DK0001 | " + DateTime.Today.AddDays(-30).ToString("dd-MM-yyyy") + " | Mua hàng: 5.000.000 | Thanh toán: 0 | Trả hàng: 0 | Dư nợ chuyển sang | Cuối kỳ: 5.000.000", screen);
             Assert.Contains("Trả hàng: 350.000 | Hàng móp méo | Cuối kỳ: 4.050.000", screen);
             Assert.Contains("HD0142 | " + DateTime.Today.ToString("dd-MM-yyyy") + " | Mua hàng: 820.000 | Thanh toán: 0 | Trả hàng: 0 | Cuối kỳ: 5.620.000", screen);
+
+            // Failed loads, on opening and on Xem, tell the user and stop the indicator.
+            s.StopServer();
+            s.Screen.Execute("back");
+            s.Tap("CÔNG NỢ");
+            var vm = (CongNoViewModel)s.WaitPage<CongNo>().BindingContext;
+            s.WaitToast("Có lỗi xảy ra");
+            AppSession.Until(() => !vm.IndicatorRunning, () => "the indicator to stop");
+            s.Tap("Xem");
+            AppSession.Until(() => s.Screen.Toasts.Count(toast => toast == "Có lỗi xảy ra") == 2 && !vm.IndicatorRunning, () => "a second error toast");
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using PelbeLia.FormsPlatform;
+using PelbeLia.Models;
 using PelbeLia.Utils;
 using PelbeLia.ViewModels;
 using Xamarin.Forms;
@@ -33,6 +34,7 @@ namespace PelbeLia.Tests
             Assert.Equal(new[] { "Chai" }, Open("Nước chanh muối").UnitProduct.Select(u => u.UnitDisplayField));
             Assert.Equal("Hàng sắp về", Open("Sữa bột").ExUnit);
             Assert.Equal("Hết hàng", Open("Hạt nêm").ExUnit);
+            Assert.Null(((OrderViewModel)new Order(new Item { Name = "Hàng chưa có giá", Unit = "Gói" }).BindingContext).SelectPickerUnit);
 
             var vm = JobTests.OpenProductList(s);
             s.Tap("Nước ngọt Cola lon 330ml");
@@ -130,6 +132,13 @@ namespace PelbeLia.Tests
             s.Answer("Không tìm thấy vị trí", "Đóng");
             s.Tap("camera.png");
             s.Answer("Camera không hoạt động", "Đóng");
+
+            // An upload that fails keeps the basket and says so.
+            s.StopServer();
+            s.Tap("upload.png");
+            s.Answer("Bạn muốn gửi dữ liệu lên hệ thống", "Có");
+            s.WaitToast("Có lỗi xảy ra");
+            Total("9.000 ₫");
 
             s.Tap("<delete.png>");
             s.Answer("Bạn muốn xóa mặt hàng 'Trà xanh chai 500ml'", "Có");
