@@ -17,6 +17,16 @@ namespace PelbeLia.Tests
             return vm;
         }
 
+        /// <summary>A second Lọc while the first load runs: one list of the 27, not two appended.</summary>
+        static void FilterTwice(AppSession s, IEnumerable<Item> list)
+        {
+            var filter = s.Number("Lọc").ToString();
+            s.Screen.Execute(filter);
+            s.Screen.Execute(filter);
+            s.WaitFor("(danh sách, 27 dòng)");
+            Assert.Equal(27, list.Select(item => item.Id).Distinct().Count());
+        }
+
         internal static void OrderProduct(AppSession s, string name, string quantity, string unit)
         {
             s.Tap(name);
@@ -126,15 +136,10 @@ namespace PelbeLia.Tests
             s.WaitFor("(danh sách, 6 dòng)");
             Assert.All(vm.ListItem, item => Assert.Equal("NH04", item.Group_ID));
 
-            // A second Lọc while the first load runs: one list, not two appended.
             s.Tap("menu.png");
             s.Tap("Tất cả nhóm hàng");
             s.WaitFor("(danh sách, 27 dòng)");
-            var filter = s.Number("Lọc").ToString();
-            s.Screen.Execute(filter);
-            s.Screen.Execute(filter);
-            s.WaitFor("(danh sách, 27 dòng)");
-            Assert.Equal(27, vm.ListItem.Select(item => item.Id).Distinct().Count());
+            FilterTwice(s, vm.ListItem);
 
             // With the back end down, opening the list says so and stops the spinner.
             s.StopServer();
@@ -172,12 +177,7 @@ namespace PelbeLia.Tests
             s.Tap("Lọc");
             s.WaitFor("(danh sách, 27 dòng)");
 
-            // A second Lọc while the first load runs: one list, not two appended.
-            var filter = s.Number("Lọc").ToString();
-            s.Screen.Execute(filter);
-            s.Screen.Execute(filter);
-            s.WaitFor("(danh sách, 27 dòng)");
-            Assert.Equal(27, vm.ListItem.Select(item => item.Id).Distinct().Count());
+            FilterTwice(s, vm.ListItem);
 
             // A failed load tells the user and stops the spinner.
             s.StopServer();
