@@ -1,18 +1,18 @@
-namespace PelbeLia {
-    using System;
-    using System.Threading.Tasks;
+using System;
 
-    using Xamarin.Forms;
-    using Xamarin.Forms.PlatformConfiguration;
-    using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-    using Xamarin.Forms.Xaml;
-    using PelbeLia.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.Xaml;
+using PelbeLia.ViewModels;
 
-
-    [XamlCompilationAttribute(XamlCompilationOptions.Compile)]
-    public partial class ListItem : ContentPage {
-        
-        public ListItem() {
+namespace PelbeLia
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ListItem : ContentPage
+    {
+        public ListItem()
+        {
             InitializeComponent();
 
             ListItemViewModel viewModel = new ListItemViewModel(App.BMSManager, Navigation);
