@@ -26,7 +26,6 @@ namespace PelbeLia
 			// the login page is pushed.
 			Application.Current.Properties["DataUrl"] = enterurldata.Text;
 			App.DataUrl = enterurldata.Text;
-			App.DataUrl = enterurldata.Text;
 			App.BMSManager.UpdateASMX();
 
 			await this.Navigation.PushAsync(new LoginPage());

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using PelbeLia.Utils;
 using Xamarin.Forms;
 
 namespace PelbeLia.Utils

@@ -19,14 +19,8 @@ namespace PelbeLia.ViewModels
         {
             _repository = repository;
             _navigation = navigation;
-            DeleteCommand = new Command<Item>(async (model) =>
-            {
-                DeleteExec(model);
-            });
-            UpdateCommand = new Command<Item>(async (model) =>
-            {
-                UpdateExec(model);
-            });
+            DeleteCommand = new Command<Item>(DeleteExec);
+            UpdateCommand = new Command<Item>(UpdateExec);
             UploadDataCommand = new Command(UploadData);
             GetLocationCommand = new Command(GetLocation);
             GetCameraCommand = new Command(GetCamera);
@@ -289,7 +283,7 @@ namespace PelbeLia.ViewModels
             {
                 Utils.XFToast.ShortMessage("Chưa có sản phẩm trong đơn hàng");
             }
-            }
+        }
         private string Address;
         private string Pos;
         private byte[] imgPurchase;
@@ -333,7 +327,7 @@ namespace PelbeLia.ViewModels
                         Positioncurrent = Address;
                         VisiblePositioncurrent = true;
                     }
-                    catch (Exception exx)
+                    catch (Exception)
                     {
                         await Application.Current.MainPage.DisplayAlert("", "Lấy thông tin vị trí không thành công", "Đóng");
                     }
@@ -342,14 +336,14 @@ namespace PelbeLia.ViewModels
                     IndicatorRunning = false;
                     IndicatorVisible = false;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     IndicatorRunning = false;
                     IndicatorVisible = false;
                     await Application.Current.MainPage.DisplayAlert("", "Vui lòng bật định vị vị trí GPS", "Đóng");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 IndicatorRunning = false;
                 IndicatorVisible = false;
@@ -395,7 +389,7 @@ namespace PelbeLia.ViewModels
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 await Application.Current.MainPage.DisplayAlert("", "Chụp ảnh không thành công", "Đóng");
             }

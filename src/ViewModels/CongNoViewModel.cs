@@ -97,7 +97,7 @@ namespace PelbeLia.ViewModels
         /// Reload triggered by the user. Unlike the first load, it alerts when the period has no
         /// entries.
         /// </summary>
-        async System.Threading.Tasks.Task ViewCongNoByDate()
+        async Task ViewCongNoByDate()
         {
             IndicatorRunning = true;
             IndicatorVisible = true;
@@ -138,7 +138,7 @@ namespace PelbeLia.ViewModels
         /// Initial load run from the constructor. It stays silent on an empty result, so opening
         /// the screen never shows an alert.
         /// </summary>
-        async System.Threading.Tasks.Task ViewCongNoByDateFirst()
+        async Task ViewCongNoByDateFirst()
         {
             IndicatorRunning = true;
             IndicatorVisible = true;

@@ -297,15 +297,8 @@ namespace PelbeLia.ViewModels
                 {
                     FilterPrice = false;
                 }
-                string key;
-                if (SearchText != "" && SearchText != null)
-                {
-                    key = SearchText.ToLower();
-                }
-
                 IsRefreshing = true;
-                // SearchText is sent as typed; the lower-cased key above is not used in the
-                // request.
+                // SearchText is sent as typed.
                 var t = await _repository.DanhsachHanghoa(user, _manhom,ListItem.Count() , SearchText,FilterPrice,priceMin,priceMax);
                 // A later load (the next page, a search, a refresh or another group) has started
                 // from the list as it was, so this page is dropped.

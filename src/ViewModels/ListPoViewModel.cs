@@ -33,17 +33,17 @@ namespace PelbeLia.ViewModels
         public DateTime ToDate
         {
             get { return _toDate; }
-            set { _toDate = value; ; OnPropertyChanged(nameof(ToDate)); }
+            set { _toDate = value; OnPropertyChanged(nameof(ToDate)); }
         }
         public bool IndicatorVisible
         {
             get { return _indicatorVisible; }
-            set { _indicatorVisible = value; ; OnPropertyChanged(nameof(IndicatorVisible)); }
+            set { _indicatorVisible = value; OnPropertyChanged(nameof(IndicatorVisible)); }
         }
         public bool IndicatorRunning
         {
             get { return _indicatorRunning; }
-            set { _indicatorRunning = value; ; OnPropertyChanged(nameof(IndicatorRunning)); }
+            set { _indicatorRunning = value; OnPropertyChanged(nameof(IndicatorRunning)); }
         }
         public PO SelectedItem
         {

@@ -110,8 +110,7 @@ namespace PelbeLia.ViewModels
                 return;
             }
 
-            var id = SelectedCharacter.Id;
-            // The local id is not used; the page is opened without it.
+            // The page is opened without the chosen group's Id.
             var page = new ListItem();
 
 

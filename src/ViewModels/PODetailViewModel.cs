@@ -32,12 +32,12 @@ namespace PelbeLia.ViewModels
         public bool IndicatorVisible
         {
             get { return _indicatorVisible; }
-            set { _indicatorVisible = value; ; OnPropertyChanged(nameof(IndicatorVisible)); }
+            set { _indicatorVisible = value; OnPropertyChanged(nameof(IndicatorVisible)); }
         }
         public bool IndicatorRunning
         {
             get { return _indicatorRunning; }
-            set { _indicatorRunning = value; ; OnPropertyChanged(nameof(IndicatorRunning)); }
+            set { _indicatorRunning = value; OnPropertyChanged(nameof(IndicatorRunning)); }
         }
         public async Task ViewPODetail()
         {

@@ -221,7 +221,6 @@ namespace PelbeLia.ViewModels
 
             // The modal push is not awaited, so the setter returns before the order page is shown.
             _navigation.PushModalAsync(new Order(SelectedItem));
-        
+        }
     }
-}
 }
