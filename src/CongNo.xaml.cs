@@ -12,8 +12,8 @@ namespace PelbeLia
 			InitializeComponent();
 
 			// The view model receives the shared App.BMSManager and this page's navigation.
-			var ViewModel = new CongNoViewModel(App.BMSManager, this.Navigation);
-			this.BindingContext = ViewModel;
+			var viewModel = new CongNoViewModel(App.BMSManager, this.Navigation);
+			this.BindingContext = viewModel;
 		}
 	}
 }

@@ -13,8 +13,8 @@ namespace PelbeLia
             InitializeComponent();
             // The view model gets this page's Navigation so its confirm and cancel commands can
             // leave the page.
-            var OrderViewModel = new OrderViewModel(Item, Navigation);
-            BindingContext = OrderViewModel;
+            var viewModel = new OrderViewModel(Item, Navigation);
+            BindingContext = viewModel;
         }
     }
 }

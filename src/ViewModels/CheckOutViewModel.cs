@@ -203,13 +203,13 @@ namespace PelbeLia.ViewModels
                 OnPropertyChanged("Positioncurrent");
             }
         }
-        private int _heightListViewl;
+        private int _heightListView;
         public int HeightListView
         {
-            get { return _heightListViewl; }
+            get { return _heightListView; }
             set
             {
-                _heightListViewl = value;
+                _heightListView = value;
                 OnPropertyChanged("HeightListView");
             }
         }
@@ -239,14 +239,14 @@ namespace PelbeLia.ViewModels
                     // This throws if "UserCode" was never stored in the application properties.
                     // Nothing in this method catches it, so the indicator would stay on.
                     var usercode = Application.Current.Properties["UserCode"].ToString();
-                    var barcode = "";
+                    var note = "";
                     // Address, Pos and imgPurchase are sent as they are. Each may still be null if
-                    // no location or photo was taken, and barcode is always empty from this
+                    // no location or photo was taken, and the note is always empty from this
                     // screen.
                     var saved = false;
                     try
                     {
-                        saved = await _repository.savePurchaseOrder(usercode, barcode, ListItem, Address, Pos, imgPurchase);
+                        saved = await _repository.savePurchaseOrder(usercode, note, ListItem, Address, Pos, imgPurchase);
                     }
                     catch (Exception)
                     {

@@ -42,13 +42,13 @@ namespace PelbeLia.ViewModels
         /// Both dates start at the current date and time, so the first load covers a single moment
         /// that includes the time of day.
         /// </summary>
-        DateTime _formDate = DateTime.Now;
+        DateTime _fromDate = DateTime.Now;
         public DateTime FromDate
         {
-            get { return _formDate; }
+            get { return _fromDate; }
             set
             {
-                _formDate = value;
+                _fromDate = value;
                 OnPropertyChanged("FromDate");
 
             }

@@ -101,9 +101,9 @@ namespace PelbeLia.ViewModels
             try
             {
                 var getAll = await _repository.DanhsachNhomhang();
-                foreach (var items in getAll)
+                foreach (var group in getAll)
                 {
-                    GroupProduct.Add(items);
+                    GroupProduct.Add(group);
                 }
             }
             catch (Exception)
@@ -299,14 +299,14 @@ namespace PelbeLia.ViewModels
                 }
                 IsRefreshing = true;
                 // SearchText is sent as typed.
-                var t = await _repository.DanhsachHanghoa(user, _manhom,ListItem.Count() , SearchText,FilterPrice,priceMin,priceMax);
+                var page = await _repository.DanhsachHanghoa(user, _manhom,ListItem.Count() , SearchText,FilterPrice,priceMin,priceMax);
                 // A later load (the next page, a search, a refresh or another group) has started
                 // from the list as it was, so this page is dropped.
                 if (load != _loads)
                 {
                     return;
                 }
-                foreach (var item in t)
+                foreach (var item in page)
                 {
                     if(item!=null)
                     {

@@ -15,7 +15,7 @@ namespace PelbeLia.ViewModels
     {
         private readonly BMSManager _repository;
         private readonly INavigation _navigation;
-        private DateTime _formDate = DateTime.Now;
+        private DateTime _fromDate = DateTime.Now;
         private DateTime _toDate = DateTime.Now;
         private ObservableCollection<PO> _item;
         private bool _indicatorVisible;
@@ -27,8 +27,8 @@ namespace PelbeLia.ViewModels
         public ObservableCollection<PO> ListItem => _item ?? (_item = new ObservableCollection<PO>());
         public DateTime FromDate
         {
-            get { return _formDate; }
-            set { _formDate = value; OnPropertyChanged(nameof(FromDate)); }
+            get { return _fromDate; }
+            set { _fromDate = value; OnPropertyChanged(nameof(FromDate)); }
         }
         public DateTime ToDate
         {

@@ -18,10 +18,10 @@ namespace PelbeLia.ViewModels
         private readonly INavigation _navigation;
         public ListProductViewModel(BMSManager repository, INavigation navigation)
         {
-            LoadCharactersCommand = new Command(LoadCharactersAsync);
+            LoadCharactersCommand = new Command(LoadGroupProductAsync);
             _repository = repository;
             _navigation = navigation;
-            LoadCharactersAsync();
+            LoadGroupProductAsync();
 
         }
         private ObservableCollection<Item> _item;
@@ -33,7 +33,7 @@ namespace PelbeLia.ViewModels
             set
             {
                 _selectedCharacter = value;
-                GoToCharacterPage();
+                OpenListItemPage();
                 OnPropertyChanged(nameof(SelectedCharacter));
             }
         }
@@ -47,18 +47,18 @@ namespace PelbeLia.ViewModels
         /// whole group list again and appends it, so rows can repeat.
         /// </summary>
         int Canload;
-        private async void LoadCharactersAsync()
+        private async void LoadGroupProductAsync()
         {
             // Example: Canload 0, a short result makes it 1 and the load still runs; a second
             // short result makes it 2, and later calls do nothing.
             if (Canload <= 1)
             {
-                var t = await _repository.DanhsachNhomhang();
-                if (t.Count() < 50)
+                var groups = await _repository.DanhsachNhomhang();
+                if (groups.Count() < 50)
                 {
                     Canload++;
                 }
-                foreach (var item in t)
+                foreach (var item in groups)
                 {
                     ListItem.Add(item);
                 }
@@ -75,13 +75,13 @@ namespace PelbeLia.ViewModels
                     // A refresh resets the page counter and replaces the list instead of appending
                     // to it.
                     Canload = 0;
-                    var t = await _repository.DanhsachNhomhang();
-                    if (t.Count() < 50)
+                    var groups = await _repository.DanhsachNhomhang();
+                    if (groups.Count() < 50)
                     {
                         Canload++;
                     }
                     ListItem.Clear();
-                    foreach (var item in t)
+                    foreach (var item in groups)
                     {
                         ListItem.Add(item);
                     }
@@ -103,7 +103,7 @@ namespace PelbeLia.ViewModels
                 OnPropertyChanged(nameof(IsRefreshing));
             }
         }
-        private void GoToCharacterPage()
+        private void OpenListItemPage()
         {
             if (SelectedCharacter == null)
             {

@@ -19,14 +19,14 @@ namespace PelbeLia.ViewModels
             OpenListItemCommand = new Command(OpenListItem);
             OpenResetPassCommand = new Command(OpenResetPass);
             OpenLogOutCommand = new Command(OpenLogOut);
-            OpenCongNoCommand = new Command(OpendCongNo);
+            OpenCongNoCommand = new Command(OpenCongNo);
         }
         public ICommand OpenReportCommand { get; set; }
         public ICommand OpenListItemCommand { get; set; }
         public ICommand OpenResetPassCommand { get; set; }
         public ICommand OpenLogOutCommand { get; set; }
         public ICommand OpenCongNoCommand { get; set; }
-        public async void OpendCongNo()
+        public async void OpenCongNo()
         {
             await _navigation.PushAsync(new CongNo());
         }

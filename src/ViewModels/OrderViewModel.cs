@@ -97,7 +97,7 @@ namespace PelbeLia.ViewModels
                 // A new copy is sent so the list's line does not share this Item; OrderItem is
                 // updated as well, so the picker shows the saved choice when the modal is opened
                 // again.
-                var ItemSelect = new Item
+                var itemSelect = new Item
                 {
                     IMG = OrderItem.IMG,
                     Name = OrderItem.Name,
@@ -120,7 +120,7 @@ namespace PelbeLia.ViewModels
                 OrderItem.Qty = NumberProduct;
                 OrderItem.PriceSelect = _selectedUnit.PriceFiled;
                 OrderItem.UnitSelect = _selectedUnit.UnitFiled;
-                MessagingCenter.Send<System.Object, Item>(this, "PurchaseOrder", ItemSelect);
+                MessagingCenter.Send<System.Object, Item>(this, "PurchaseOrder", itemSelect);
                 Utils.XFToast.ShortMessage("Đã chọn sản phẩm thành công");
                 await _navigation.PopModalAsync();
             }
@@ -168,67 +168,67 @@ namespace PelbeLia.ViewModels
         /// </summary>
         private void ListUnit(Item item)
         {
-            var noteEx = new Unit();
-            noteEx.UnitFiled = item.Unit;
-            noteEx.PriceFiled = item.Price;                       
-            noteEx.Ex = 1;
+            var unit1 = new Unit();
+            unit1.UnitFiled = item.Unit;
+            unit1.PriceFiled = item.Price;                       
+            unit1.Ex = 1;
             
-            noteEx.ExNote = "-1";
-            noteEx.UnitDisplayField = item.Unit;
-            var noteEx2 = new Unit();
-            noteEx2.PriceFiled = item.Price2;
-            noteEx2.Ex = item.Ex2;
-            noteEx2.ExNote = item.NotePrice2;
-            noteEx2.UnitFiled = item.Unit2;
+            unit1.ExNote = "-1";
+            unit1.UnitDisplayField = item.Unit;
+            var unit2 = new Unit();
+            unit2.PriceFiled = item.Price2;
+            unit2.Ex = item.Ex2;
+            unit2.ExNote = item.NotePrice2;
+            unit2.UnitFiled = item.Unit2;
             
             if(item.Unit !=""&&item.Unit!=null)
             {
                 // Example display: "Thùng/24 Lon" means Unit2 holds 24 of the base unit.
-                noteEx2.UnitDisplayField = item.Unit2 + "/" + noteEx2.Ex + " " + noteEx.UnitFiled;
+                unit2.UnitDisplayField = item.Unit2 + "/" + unit2.Ex + " " + unit1.UnitFiled;
             }
             else
             {
-                noteEx2.UnitDisplayField = noteEx2.UnitFiled;
+                unit2.UnitDisplayField = unit2.UnitFiled;
             }
-            var noteEx3 = new Unit();
-            noteEx3.PriceFiled = item.Price3;
-            noteEx3.Ex = item.Ex3;
-            noteEx3.ExNote = item.NotePrice3;
-            noteEx3.UnitFiled = item.Unit3;
+            var unit3 = new Unit();
+            unit3.PriceFiled = item.Price3;
+            unit3.Ex = item.Ex3;
+            unit3.ExNote = item.NotePrice3;
+            unit3.UnitFiled = item.Unit3;
             
             if (item.Unit != "" && item.Unit != null)
             {
-                noteEx3.UnitDisplayField = item.Unit3 + "/" + noteEx3.Ex + " " + noteEx.UnitFiled;
+                unit3.UnitDisplayField = item.Unit3 + "/" + unit3.Ex + " " + unit1.UnitFiled;
             }
             else if(item.Unit==""||item.Unit==null)            
             {
                 // With no base unit name, Unit3 is described with Unit2's factor and name.
                 if (item.Unit2 != "" && item.Unit2 != null)
                 {
-                    noteEx3.UnitDisplayField = item.Unit3 + "/" + noteEx2.Ex + " " + noteEx2.UnitFiled;
+                    unit3.UnitDisplayField = item.Unit3 + "/" + unit2.Ex + " " + unit2.UnitFiled;
                 }
                 else
-                    noteEx3.UnitDisplayField = item.Unit3;
+                    unit3.UnitDisplayField = item.Unit3;
             }
             else
             {
-                noteEx3.UnitDisplayField = item.Unit3;
+                unit3.UnitDisplayField = item.Unit3;
             }                                         
 
             // A null unit name passes this check; only an empty one is left out.
-            if(noteEx.PriceFiled!=0 && noteEx.UnitFiled != "")
+            if(unit1.PriceFiled!=0 && unit1.UnitFiled != "")
             {
-                UnitProduct.Add(noteEx);
+                UnitProduct.Add(unit1);
                
             }
-            if (noteEx2.PriceFiled != 0 && noteEx2.UnitFiled != "")
+            if (unit2.PriceFiled != 0 && unit2.UnitFiled != "")
             {
-                UnitProduct.Add(noteEx2);
+                UnitProduct.Add(unit2);
                 
             }
-            if (noteEx3.PriceFiled != 0 && noteEx3.UnitFiled != "")
+            if (unit3.PriceFiled != 0 && unit3.UnitFiled != "")
             {
-                UnitProduct.Add(noteEx3);
+                UnitProduct.Add(unit3);
                 
             }
             if (item.Instock > 0)

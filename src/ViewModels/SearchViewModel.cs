@@ -179,7 +179,7 @@ namespace PelbeLia.ViewModels
         {
             // The object id is sent empty, so the catalogue request is not tied to the logged-in
             // customer.
-            var ObjectId = "";
+            var objectId = "";
             var load = ++_loads;
             IsRefreshing = true;
             if (PriceMin > 0 || PriceMax > 0)
@@ -192,7 +192,7 @@ namespace PelbeLia.ViewModels
             }
             try
             {
-                var page = await _repository.DanhsachHanghoa(ObjectId, _manhom, ListItem.Count(), _searchText, FilterPrice, PriceMin, PriceMax);
+                var page = await _repository.DanhsachHanghoa(objectId, _manhom, ListItem.Count(), _searchText, FilterPrice, PriceMin, PriceMax);
                 // A later load (the next page, a search or a refresh) has started from the list as
                 // it was, so this page is dropped.
                 if (load != _loads)
