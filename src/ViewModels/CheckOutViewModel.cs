@@ -87,16 +87,9 @@ namespace PelbeLia.ViewModels
         }
         public void CalHeightListView()
         {
-            if (ListItem.Count > 0)
-            {
-                // Each row is given a fixed 130 units, so the list height grows linearly with the
-                // item count: 3 items give 390. An empty list gets a height of zero.
-                HeightListView = ListItem.Count() * 130;
-            }
-            else
-            {
-                HeightListView = 0;
-            }
+            // Each row is given a fixed 130 units, so the list height grows linearly with the
+            // item count: 3 items give 390, an empty list 0.
+            HeightListView = ListItem.Count() * 130;
         }
         public ObservableCollection<Item> ListItem
         {
